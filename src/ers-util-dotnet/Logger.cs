@@ -10,8 +10,8 @@ namespace Ers.Util
 {
     public class Logger
     {
-        private static TraceSwitch m_traceSwitch = new TraceSwitch(m_appName, null);
         private static string m_appName = "RecordConnect";
+        private static TraceSwitch m_traceSwitch = new TraceSwitch(m_appName, null);
         private static System.IO.FileStream m_traceStream = null;
         private static TextWriterTraceListener m_traceListener = null;
 

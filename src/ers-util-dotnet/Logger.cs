@@ -218,7 +218,7 @@ namespace Ers.Util
             // Now extract more info from the wrapperDetail, if one is available.
             if (faultDetail != null)
             {
-                XmlNode detail = (XmlElement) faultDetail.FirstChild;
+                XmlNode detail = faultDetail.SelectSingleNode("*");
                 if (detail != null)
                 {
                     XmlElement errorCode = GetFirstElement((XmlElement)detail, "errorCode");

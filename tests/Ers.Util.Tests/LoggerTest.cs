@@ -15,10 +15,10 @@ namespace Ers.Util.Tests
 {
     public class LoggerTest
     {
-        private static SoapException Fault(bool wrapped)
+        private static SoapException Fault(bool wrapped, string lead = "")
         {
             XmlDocument doc = new XmlDocument();
-            doc.LoadXml("<detail><wrapper><errorCode>E42</errorCode><errorMessage>Record locked</errorMessage>"
+            doc.LoadXml("<detail>" + lead + "<wrapper><errorCode>E42</errorCode><errorMessage>Record locked</errorMessage>"
                 + "<message>Try later</message></wrapper></detail>");
             return new SoapException("Server was unable to process request.", SoapException.ServerFaultCode,
                 "urn:records", wrapped ? doc.DocumentElement : null);
@@ -88,6 +88,9 @@ namespace Ers.Util.Tests
             Logger.FormatSoapException(Fault(false), out message, out details);
             Assert.Equal("Server was unable to process request.", message);
             Assert.DoesNotContain("FAULT DETAIL", details);
+
+            Logger.FormatSoapException(Fault(true, "<!-- server note -->"), out message, out details);
+            Assert.Equal("Record locked", message);
 
             Assert.Contains("ERROR CODE: E42", LogTo(TraceLevel.Error, () => Logger.LogException(Fault(true))));
         }

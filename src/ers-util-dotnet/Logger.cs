@@ -134,12 +134,12 @@ namespace Ers.Util
 
         public static void ShowInfo(string message, IWin32Window owner)
         {
-            MessageBox.Show(message, m_appName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            MessageBox.Show(message, m_appName, MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
         public static void ShowAlert(string message, IWin32Window owner)
         {
-            MessageBox.Show(message, m_appName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            MessageBox.Show(message, m_appName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
 
         public static void ShowError(string message, IWin32Window owner)

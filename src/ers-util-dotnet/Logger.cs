@@ -218,12 +218,12 @@ namespace Ers.Util
             // Now extract more info from the wrapperDetail, if one is available.
             if (faultDetail != null)
             {
-                XmlNode detail = faultDetail.SelectSingleNode("*");
+                XmlElement detail = (XmlElement) faultDetail.SelectSingleNode("*");
                 if (detail != null)
                 {
-                    XmlElement errorCode = GetFirstElement((XmlElement)detail, "errorCode");
-                    XmlElement errorMessage = GetFirstElement((XmlElement)detail, "errorMessage");
-                    XmlElement message = GetFirstElement((XmlElement)detail, "message");
+                    XmlElement errorCode = GetFirstElement(detail, "errorCode");
+                    XmlElement errorMessage = GetFirstElement(detail, "errorMessage");
+                    XmlElement message = GetFirstElement(detail, "message");
                     if (errorCode != null || errorMessage != null || message != null)
                     {
                         if (errorCode != null)

@@ -136,12 +136,12 @@ namespace Ers.Util
                 return "<empty>";
             }
 
-            List<string> list2 = new List<string>();
+            List<string> strings = new List<string>();
             foreach (T obj in list)
             {
-                list2.Add(obj.ToString());
+                strings.Add(obj.ToString());
             }
-            return string.Join(separator, list2.ToArray());
+            return string.Join(separator, strings.ToArray());
         }
 
         public static string ToString(IDictionary dictionary)
